@@ -1,0 +1,11 @@
+namespace Script.Tools {
+    /// <summary>
+    /// Chooses the result of a script action that lacks an explicit return.
+    /// </summary>
+    public enum OptionOnNoReturnKeywordFoundInScriptAction
+    {
+        ReturnAutomaticallyLastEvaluatedExpression,
+        ReturnNull,
+        ThrowSyntaxException
+    }
+}
