@@ -104,6 +104,7 @@ public class Gangs
         // Joining clears any post the role held elsewhere by setting work to 0.
         role.SuoShu = id;
         role.work = 0;
+        pupils.Add(role.id);
         if (id == 1)
         {
             string addText = "【" + role.name + "】 成功加入本门";
@@ -118,6 +119,7 @@ public class Gangs
     {
         // SuoShu 0 marks a roleless wanderer. xieRen then hands over the departing role's post.
         role.SuoShu = 0;
+        pupils.Remove(role.id);
         xieRen(role);
     }
     /// <summary>
@@ -130,6 +132,7 @@ public class Gangs
         {
             master = role.id;
         }
+        else if (da > 0) Singleton<GlobalDataMgr>.Instance.commonInt["work" + da] = role.id;
         role.work = work;
     }
 
