@@ -74,7 +74,7 @@ public class Role
     {
         foreach (Item skill in GlobalStoreMgr.Instance.preloadSkill.Values)
         {
-            if (skill.ItemRarity <= grade / 4 + 1 && !skills.Contains(skill.name) && Random.Range(0, 100) < 50)
+            if (skill.ItemRarity <= grade / 4 + 1 && Random.Range(0, 100) < 50)
             {
                 skills.Add(skill.name);
             }
