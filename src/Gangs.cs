@@ -172,11 +172,11 @@ public class Gangs
     {
         if (r.work == 9)
         {
-            // The successor is the work8 holder if that slot is set. Otherwise it is the strongest
-            // of the top three who is not the current master.
+            // In our own sect the successor is the work8 holder if that slot is set. Otherwise it is
+            // the strongest of the top three who is not the current master.
             int work8Id = Singleton<GlobalDataMgr>.Instance.commonInt["work8"];
             Role role = null;
-            if (work8Id > 0)
+            if (id == 1 && work8Id > 0)
             {
                 role = Singleton<GlobalDataMgr>.Instance.roleIndex[work8Id];
             }
@@ -205,8 +205,9 @@ public class Gangs
             }
             else
             {
-                // With no successor, master 0 marks the sect as leaderless.
+                // With no successor, master 0 marks the sect as leaderless and r leaves the post.
                 master = 0;
+                r.work = 0;
             }
         }
         else if (r.work > 0)

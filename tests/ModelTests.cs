@@ -56,8 +56,10 @@ public class ModelTests
         old.Relate = 40;
         Role next = g.getZhanShi(2)[1];
         next.Relate = 30;
+        ours.renMing(Data.roleIndex[3], 8);
         g.quit(old);
         Assert.Equal((next.id, 9, 55), (g.master, next.work, next.Relate));
+        Assert.Equal((8, 3), (Data.roleIndex[3].work, Data.commonInt["work8"]));
 
         foreach (int id in g.pupils.Where(id => id != g.master).ToList()) g.quit(Data.roleIndex[id]);
         g.quit(next);
