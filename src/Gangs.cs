@@ -21,7 +21,7 @@ public class Gangs
     {
         isDead = false;
         backup200 = false;
-        backup200 = false;
+        backup300 = false;
     }
     public List<int> pupils;
     public int zhanLi;
@@ -127,12 +127,11 @@ public class Gangs
     /// </summary>
     public void renMing(Role role, int work)
     {
-        int da = work;
-        if (da == 9)
+        if (work == 9)
         {
             master = role.id;
         }
-        else if (da > 0) Singleton<GlobalDataMgr>.Instance.commonInt["work" + da] = role.id;
+        else if (work > 0) Singleton<GlobalDataMgr>.Instance.commonInt["work" + work] = role.id;
         role.work = work;
     }
 

@@ -29,7 +29,6 @@ public class PupilItem : MonoBehaviour
 
     void baseShow()
     {
-        Role r = role;
         gameObject.SetActive(true);
         transform.Find("name").Find("Text").GetComponent<Text>().text = role.name;
         transform.Find("grade").GetComponent<Text>().text = role.getJingJie(-1);
@@ -158,16 +157,14 @@ public class PupilItem : MonoBehaviour
         // be set.
         if (type == 1)
         {
-            Role pupil = role;
-            transform.Find("name").Find("Text").GetComponent<Text>().text = pupil.name;
-            transform.Find("action").GetComponent<Text>().text = GlobalDataMgr.Instance.gangs[pupil.SuoShu].name;
-            transform.Find("grade").GetComponent<Text>().text = pupil.getJingJie(-1);
-            transform.Find("equip").GetComponent<Text>().text = pupil.getZhanLi().ToString();
+            transform.Find("name").Find("Text").GetComponent<Text>().text = role.name;
+            transform.Find("action").GetComponent<Text>().text = GlobalDataMgr.Instance.gangs[role.SuoShu].name;
+            transform.Find("grade").GetComponent<Text>().text = role.getJingJie(-1);
+            transform.Find("equip").GetComponent<Text>().text = role.getZhanLi().ToString();
             transform.Find("renMing").gameObject.SetActive(false);
         }
         else
         {
-            Gangs gangs = this.gangs;
             transform.Find("name").Find("Text").GetComponent<Text>().text = gangs.name;
             transform.Find("action").GetComponent<Text>().text = gangs.pupils.Count + "";
             transform.Find("grade").GetComponent<Text>().text = gangs.getZhanLi(false) + "";
