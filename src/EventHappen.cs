@@ -18,7 +18,7 @@ public class EventHappen
         liZhi(year);
     }
     //世界灵气
-    void wordBeng(int year)
+    void worldBeng(int year)
     {
         // Fires once every 200 years, in years 188, 388, 588 and so on.
         if (year % 200 != 188) return;
@@ -354,38 +354,38 @@ public class EventHappen
     void zhanBai(Role r)
     {
         int[] sortType = { 3, 4, 5 };//3 灵石 4 草药 5 兽丹
-        int i6 = Random.Range(0, sortType.Length);
-        int j2 = sortType[i6];
-        int moTuo1 = Singleton<GlobalUiMgr>.Instance.menpaiJs.getLueDuoValue(r);
-        switch (j2)
+        int randIndx = Random.Range(0, sortType.Length);
+        int type = sortType[randIndx];
+        int val = Singleton<GlobalUiMgr>.Instance.menpaiJs.getLueDuoValue(r);
+        switch (type)
         {
             case 3:
-                if (moTuo1 > Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"]) moTuo1 = Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"];
+                if (val > Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"]) val = Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"];
                 // Spirit stones are deducted through RedMoney, while the other two stockpiles are
                 // decremented directly in commonInt.
-                Singleton<GlobalDataMgr>.Instance.RedMoney(moTuo1);
+                Singleton<GlobalDataMgr>.Instance.RedMoney(val);
                 // Nothing is shown when the amount taken is zero.
-                if (moTuo1 > 0)
+                if (val > 0)
                 {
-                    string addText = "灵石 -" + moTuo1;
+                    string addText = "灵石 -" + val;
                     Singleton<GlobalUiMgr>.Instance.showEvent(2, addText);
                 }
                 break;
             case 4:
-                if (moTuo1 > Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"]) moTuo1 = Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"];
-                Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"] -= moTuo1;
-                if (moTuo1 > 0)
+                if (val > Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"]) val = Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"];
+                Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"] -= val;
+                if (val > 0)
                 {
-                    string addText = "草药 -" + moTuo1;
+                    string addText = "草药 -" + val;
                     Singleton<GlobalUiMgr>.Instance.showEvent(2, addText);
                 }
                 break;
             case 5:
-                if (moTuo1 > Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"]) moTuo1 = Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"];
-                Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"] -= moTuo1;
-                if (moTuo1 > 0)
+                if (val > Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"]) val = Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"];
+                Singleton<GlobalDataMgr>.Instance.commonInt["caiLiao"] -= val;
+                if (val > 0)
                 {
-                    string addText = "兽丹 -" + moTuo1;
+                    string addText = "兽丹 -" + val;
                     Singleton<GlobalUiMgr>.Instance.showEvent(2, addText);
                 }
                 break;
@@ -483,7 +483,7 @@ public class EventHappen
                 gangsJieMeng(year);
                 break;
             case 9:
-                wordBeng(year);
+                worldBeng(year);
                 break;
         }
     }
@@ -647,8 +647,8 @@ public class EventHappen
             // The tier is grade / 6, so grade 13 draws from tier 2. fabaoInfo needs a key for
             // every reachable tier.
             string[] equipArr = Singleton<GlobalDataMgr>.Instance.fabaoInfo[r.grade / 6];
-            int i5 = Random.Range(0, equipArr.Length);
-            r.equip = equipArr[i5];
+            int randIndx = Random.Range(0, equipArr.Length);
+            r.equip = equipArr[randIndx];
             if (r.SuoShu == 1)
             {
                 string addText = "【" + r.name + "】 探索遗迹发现法宝 " + r.equip;

@@ -294,7 +294,7 @@ public class Menpai : BaseUI
                     eGangs.join(backupRole);
                 }
                 //获取boss
-                Dictionary<string, int> mapBossGtangName = new Dictionary<string, int>() {
+                Dictionary<string, int> mapBossGangName = new Dictionary<string, int>() {
                     {"幻岛",108},
                     {"无忧谷",102},
                     {"血煞殿",103},
@@ -308,7 +308,7 @@ public class Menpai : BaseUI
                 // The boss is looked up by the sect's display name. A sect name missing from this
                 // map throws KeyNotFoundException, which tuXi catches and logs after backup200's
                 // pupils have already joined.
-                Role returnBoss = GlobalStoreMgr.Instance.preloadBoss[mapBossGtangName[eGangs.name]];
+                Role returnBoss = GlobalStoreMgr.Instance.preloadBoss[mapBossGangName[eGangs.name]];
                 //上界神兵归来等级应高于本门
                 int limit = maxGrade + 1;
                 // The boss is one grade above the player's strongest pupil, capped at 21.
