@@ -76,9 +76,8 @@ public class Menpai : BaseUI
 
         string[] jingjieArr = new string[] { "炼气期", "筑基期", "金丹期", "元婴期", "出窍期", "洞虚期", "大乘期" };
 
-        // The loop bound must match jingjieArr and the "jingjie (0)".."jingjie (6)" child nodes,
-        // or Find returns null.
-        for (var i = 0; i < 7; i++)
+        // There must be a "jingjie (i)" child node for each entry of jingjieArr, or Find returns null.
+        for (var i = 0; i < jingjieArr.Length; i++)
         {
             string rjStr = GlobalDataMgr.Instance.renderString(jingjieArr[i], i);
             if (countJine.ContainsKey("jingjie" + i))
